@@ -10,7 +10,7 @@ namespace Alvinix.Acumatica.CompSubst
   {
     #region HasCompanion
     /// <summary>
-    /// Unbound flag, never stored; it is null until SOLine_RowSelected sets it to true.
+    /// Unbound flag, never stored; it is null until SOLine_RowSelected sets it.
     /// </summary>
     protected Boolean? _HasCompanion;
     [PXBool]
@@ -25,7 +25,7 @@ namespace Alvinix.Acumatica.CompSubst
 
     #region HasSubSt
     /// <summary>
-    /// Unbound like HasCompanion; only ever set to true, never reset to false.
+    /// Unbound like HasCompanion; set by SOLine_RowSelected from the line's substitutes.
     /// </summary>
     protected Boolean? _HasSubSt;
     [PXBool]

@@ -60,14 +60,14 @@ namespace Alvinix.Acumatica.CompSubst
       PXResultset<GALRIZOCompSubst> compitems = PXSelect<GALRIZOCompSubst,
         Where<GALRIZOCompSubst.parentInventoryID, Equal<Required<GALRIZOCompSubst.parentInventoryID>>,
         And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, "C");
-      // Runs two queries for every line that is drawn; the flags are only set to true, so a stale
-      // true stays until the row is reloaded.
-      if (compitems.Count > 0) { ext.HasCompanion = true; }
+      // Runs two queries for every line that is drawn; the flags are set from the counts, so they
+      // follow a change of the line's item.
+      ext.HasCompanion = compitems.Count > 0;
 
       PXResultset<GALRIZOCompSubst> substitutionitems = PXSelect<GALRIZOCompSubst,
         Where<GALRIZOCompSubst.parentInventoryID, Equal<Required<GALRIZOCompSubst.parentInventoryID>>,
         And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, "S");
-      if (substitutionitems.Count > 0) { ext.HasSubSt = true; }
+      ext.HasSubSt = substitutionitems.Count > 0;
     }
     #endregion
     #endregion
