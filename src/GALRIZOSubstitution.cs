@@ -24,9 +24,6 @@ namespace Alvinix.Acumatica.CompSubst
     }
     public class substtype : PX.Data.Constant<string>
     {
-      /// <summary>
-      /// Must match the "S" literal used when SOOrderEntryExt looks up substitutes.
-      /// </summary>
       public const string SubstType = "S"; public substtype() : base(SubstType) { }
     }
     #endregion

@@ -55,18 +55,16 @@ namespace Alvinix.Acumatica.CompSubst
 
       var ext = row.GetExtension<SOLineExt>();
 
-      // "C" and "S" have to match the record type constants of the companion and substitute
-      // classes.
       PXResultset<GALRIZOCompSubst> compitems = PXSelect<GALRIZOCompSubst,
         Where<GALRIZOCompSubst.parentInventoryID, Equal<Required<GALRIZOCompSubst.parentInventoryID>>,
-        And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, "C");
+        And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, GALRIZOCompanion.comptype.CompType);
       // Runs two queries for every line that is drawn; the flags are set from the counts, so they
       // follow a change of the line's item.
       ext.HasCompanion = compitems.Count > 0;
 
       PXResultset<GALRIZOCompSubst> substitutionitems = PXSelect<GALRIZOCompSubst,
         Where<GALRIZOCompSubst.parentInventoryID, Equal<Required<GALRIZOCompSubst.parentInventoryID>>,
-        And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, "S");
+        And<GALRIZOCompSubst.recordType, Equal<Required<GALRIZOCompSubst.recordType>>>>>.Select(Base, row.InventoryID, GALRIZOSubstitution.substtype.SubstType);
       ext.HasSubSt = substitutionitems.Count > 0;
     }
     #endregion
