@@ -186,7 +186,7 @@ namespace Alvinix.Acumatica.CompSubst
       if (subststatus.AskExt() == WebDialogResult.OK)
       {
         // The line that is current when the dialog closes is the one to be replaced.
-        var current = (SOLine)Base.Transactions.Cache.Current;
+        var current = Base.Transactions.Current;
         return AddInvSelBySubst(adapter, current);
       }
       else
