@@ -24,7 +24,8 @@ namespace Alvinix.Acumatica.CompSubst
     }
     public class substtype : PX.Data.Constant<string>
     {
-      public const string SubstType = "S"; public substtype() : base(SubstType) { }
+      public substtype() : base(SubstType) { }
+      public const string SubstType = "S";
     }
     #endregion
   }
